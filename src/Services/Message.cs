@@ -1,0 +1,55 @@
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace EVTANEX.Services
+{
+	class Message : IMessage
+	{
+		public async Task<string> DisplayActionSheet(string pTitle, string[] pButtons)
+		{
+			var Page = Application.Current.MainPage;
+
+			string result = await Page.DisplayActionSheet(pTitle, "Cancelar", null, pButtons);
+
+			return result;
+		}
+		public async Task<string> DisplayActionSheet(string pTitle, string pDestrution, string[] pButtons)
+		{
+			var Page = Application.Current.MainPage;
+
+			string result = await Page.DisplayActionSheet(pTitle, "Cancelar", pDestrution, pButtons);
+
+			return result;
+		}
+
+		/// <summary>
+		/// With a master-detail root, the alert is shown from the detail page; otherwise it is
+		/// shown from the root page.
+		/// </summary>
+		public async Task NotifyAsync(string title, string message)
+		{
+			MasterDetailPage master = Application.Current.MainPage as MasterDetailPage;
+			
+			if(master == null)
+			{
+				
+				await Application.Current.MainPage.DisplayAlert(title, message, "Ok");
+				return;
+			}
+
+			NavigationPage detail = master.Detail as NavigationPage;
+			// Assumes Detail is a NavigationPage; any other type makes detail null and this call
+			// throws.
+			await detail.DisplayAlert(title, message, "Ok");
+		}
+
+		public async Task<bool> ShowQuestion(string title, string message, string buttonAccept, string buttonCancel)
+		{
+			var Page = Application.Current.MainPage;
+
+			bool result = await Page.DisplayAlert(title, message, buttonAccept, buttonCancel);
+
+			return result;
+		}
+	}
+}

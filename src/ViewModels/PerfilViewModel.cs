@@ -1,0 +1,11 @@
+using EVTANEX.Services;
+
+namespace EVTANEX.ViewModels
+{
+    /// <summary>
+    /// It adds nothing; Profile and the services come from BaseViewModel.
+    /// </summary>
+    class PerfilViewModel : BaseViewModel
+    {
+    }
+}
