@@ -20,6 +20,11 @@ namespace EVTANEX.Services
     {
         protected HttpClient Client { get; private set; }
 
+        /// <summary>
+        /// The events web API's address, from EVENTS_API_URL when it is set.
+        /// </summary>
+        private readonly string baseUrl = (Environment.GetEnvironmentVariable("EVENTS_API_URL") ?? "https://eventsapi.example/").TrimEnd('/') + "/";
+
         public Api()
         {
             Client = this.CreateHttpClient();
@@ -34,7 +39,7 @@ namespace EVTANEX.Services
         {
             var httpClient = new HttpClient
             {
-                BaseAddress = new Uri("https://eventsapi.example/"),
+                BaseAddress = new Uri(baseUrl),
                 MaxResponseContentBufferSize = 512 * 1000 * 1000
             };
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/x-www-form-urlencoded"));
@@ -61,7 +66,7 @@ namespace EVTANEX.Services
                 var content = new StringContent(result, Encoding.UTF8, "application/json");
 
                 // Chama o método HTTP POST passando a URI e o conteúdo
-                var response = await Client.PostAsync(new Uri("https://eventsapi.example/api/Account/login"), content);
+                var response = await Client.PostAsync(new Uri($"{baseUrl}api/Account/login"), content);
                 // A 401 is raised as UnauthorizedAccessException so callers can tell wrong
                 // credentials apart from any other failure.
                 if ((int)response.StatusCode == 401)
@@ -98,7 +103,7 @@ namespace EVTANEX.Services
         /// </summary>
         public async Task<IList<Participante>> GetAllParticipante()
         {
-            var url = $"{"https://eventsapi.example/"}api/participante";
+            var url = $"{baseUrl}api/participante";
             var uri = new Uri(url);
             var response = await this.Client.GetAsync(url);
             if (!response.IsSuccessStatusCode)
@@ -124,7 +129,7 @@ namespace EVTANEX.Services
 
         public async Task<IList<Patrocinador>> GetAllPatrocinador()
         {
-            string url = $"{"https://eventsapi.example/"}api/patrocinador";
+            string url = $"{baseUrl}api/patrocinador";
             var uri = new Uri(url);
             var response = await this.Client.GetAsync(url);
             if (!response.IsSuccessStatusCode)
@@ -142,7 +147,7 @@ namespace EVTANEX.Services
 
         public async Task<IList<TipoPatrocinador>> GetAllTiposPatrocinadores()
         {
-            string url = $"{"https://eventsapi.example/"}api/patrocinadores/tipopatrocinador";
+            string url = $"{baseUrl}api/patrocinadores/tipopatrocinador";
             var uri = new Uri(url);
             var response = await this.Client.GetAsync(url);
             if (!response.IsSuccessStatusCode)
@@ -175,7 +180,7 @@ namespace EVTANEX.Services
                 // Transforma o dado em um conteúdo do método HTTP
                 var content = new StringContent(result, Encoding.UTF8, "application/json");
 
-                var requestUri = $"{"https://eventsapi.example/"}api/Account/registrar";
+                var requestUri = $"{baseUrl}api/Account/registrar";
 
                 var uri = new Uri(requestUri);
 
@@ -230,7 +235,7 @@ namespace EVTANEX.Services
                 // Transforma o dado em um conteúdo do método HTTP
                 var content = new StringContent(result, Encoding.UTF8, "application/json");
 
-                var requestUri = $"{"https://eventsapi.example/"}api/participantes/updateProfile";
+                var requestUri = $"{baseUrl}api/participantes/updateProfile";
 
                 var uri = new Uri(requestUri);
 
@@ -257,7 +262,7 @@ namespace EVTANEX.Services
             {
                 var evento = await this.GetEventoByName(pNomeEvento);
 
-                var url = $"{"https://eventsapi.example/"}api/palestras/evento/{evento.Id}";
+                var url = $"{baseUrl}api/palestras/evento/{evento.Id}";
                 var uri = new Uri(url);
 
                 var response = await Client.GetAsync(url);
@@ -313,7 +318,7 @@ namespace EVTANEX.Services
             try
             {
                 // pNome is put into the URL as given, without escaping.
-                var url = $"{"https://eventsapi.example/"}api/Eventos?pNome={pNome}";
+                var url = $"{baseUrl}api/Eventos?pNome={pNome}";
 
                 var uri = new Uri(url);
 
@@ -347,7 +352,7 @@ namespace EVTANEX.Services
 
                 // Transforma o dado em um conteúdo do método HTTP
             var content = new StringContent(result, Encoding.UTF8, "application/json");
-            var url = $"{"https://eventsapi.example/"}api/palestras/enviarPergunta";
+            var url = $"{baseUrl}api/palestras/enviarPergunta";
             var uri = new Uri(url);
 
                 var response = await Client.PostAsync(uri,content);
@@ -373,7 +378,7 @@ namespace EVTANEX.Services
 
             // Transforma o dado em um conteúdo do método HTTP
             var content = new StringContent(result, Encoding.UTF8, "application/json");
-            var url = $"{"https://eventsapi.example/"}api/palestras/agendar";
+            var url = $"{baseUrl}api/palestras/agendar";
             var uri = new Uri(url);
 
             var response = await Client.PostAsync(uri, content);
@@ -395,7 +400,7 @@ namespace EVTANEX.Services
 
             // Transforma o dado em um conteúdo do método HTTP
             var content = new StringContent(result, Encoding.UTF8, "application/json");
-            var url = $"{"https://eventsapi.example/"}api/palestras/agenda/remover";
+            var url = $"{baseUrl}api/palestras/agenda/remover";
             var uri = new Uri(url);
 
             var response = await Client.PostAsync(uri, content);
@@ -412,7 +417,7 @@ namespace EVTANEX.Services
         {
             try
             {
-                var url = $"{"https://eventsapi.example/"}api/palestras/participante/{userId}";
+                var url = $"{baseUrl}api/palestras/participante/{userId}";
                 var uri = new Uri(url);
 
                 var response = await Client.GetAsync(url);
@@ -460,7 +465,7 @@ namespace EVTANEX.Services
             {
 
 
-                var url = $"{"https://eventsapi.example/"}api/avaliacoes/palestra/{pPalestra.Id}";
+                var url = $"{baseUrl}api/avaliacoes/palestra/{pPalestra.Id}";
                 var uri = new Uri(url);
 
                 var response = await Client.GetAsync(url);
@@ -517,7 +522,7 @@ namespace EVTANEX.Services
                 // Transforma o dado em um conteúdo do método HTTP
                 var content = new StringContent(result, Encoding.UTF8, "application/json");
                 //Chama o método HTTP POST passando a URI e o conteúdo
-                var uri = new Uri($"{"https://eventsapi.example/"}api/participantes/byname");
+                var uri = new Uri($"{baseUrl}api/participantes/byname");
                 var response = await Client.PostAsync(uri, content);
 
                 var responseResult = await response.Content.ReadAsStringAsync();
@@ -541,7 +546,7 @@ namespace EVTANEX.Services
 
             // Transforma o dado em um conteúdo do método HTTP
             var content = new StringContent(result, Encoding.UTF8, "application/json");
-            var url = $"{"https://eventsapi.example/"}api/Avaliacoes/";
+            var url = $"{baseUrl}api/Avaliacoes/";
             var uri = new Uri(url);
 
             var response = await Client.PostAsync(uri, content);
@@ -566,7 +571,7 @@ namespace EVTANEX.Services
 
             // Transforma o dado em um conteúdo do método HTTP
             var content = new StringContent(result, Encoding.UTF8, "application/json");
-            var url = $"{"https://eventsapi.example/"}api/avaliacoes/single";
+            var url = $"{baseUrl}api/avaliacoes/single";
             var uri = new Uri(url);
             var response = await Client.PostAsync(uri, content);
             if (!response.IsSuccessStatusCode){

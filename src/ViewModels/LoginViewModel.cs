@@ -1,77 +1,98 @@
-using EVTANEX.Helpers;
-using EVTANEX.Models;
-using EVTANEX.POM.Request.Responses;
-using EVTANEX.Services;
-using Newtonsoft.Json;
 using System;
-using System.Windows.Input;
-using Xamarin.Forms;
 using System.Text.RegularExpressions;
+using System.Windows.Input;
+using EVTANEX.Models;
+using Xamarin.Forms;
 
 namespace EVTANEX.ViewModels
 {
-    public class LoginViewModel
+    class LoginViewModel : BaseViewModel
     {
-        #region Properties
-        public User User { get; set; }
+        private User user;
 
-        public ICommand LoginCommand => new Command(async () =>
+        public ICommand LoginCommand { get; }
+
+        public ICommand PrimeiroAcessoCommand { get; }
+
+        public ICommand EsqueciSenhaCommand { get; }
+
+        public User User { get => user; set => SetProperty(ref user, value); }
+
+        public LoginViewModel()
         {
-            #region Verificando se usuário e senha foram preenchidos
-            if (string.IsNullOrEmpty(User.Password) || string.IsNullOrEmpty(User.Username))
+            LoginCommand = new Command(Login);
+            PrimeiroAcessoCommand = new Command(PrimeiroAcesso);
+            EsqueciSenhaCommand = new Command(EsqueciSenha);
+            User = new User();
+
+            // The form is pre-filled from stored credentials and Remember is ticked. The stored
+            // entry then stays unless the user unticks it before logging in.
+            if (App.Credential.CredentialExists)
             {
-                await Application.Current.MainPage.DisplayAlert("Erro", "Preencha usuário e senha", "OK");
+                User.Username = App.Credential.Username;
+                User.Password = App.Credential.Password;
+                User.Remember = true;
+            }
+        }
+
+        async void Login()
+        {
+            if (string.IsNullOrWhiteSpace(User.Username) || string.IsNullOrWhiteSpace(User.Password))
+            {
+                await _messageService.NotifyAsync(string.Empty, "Os Campos CPF e Senha, são obrigatórios");
                 return;
             }
-            #endregion
-
-            #region Requisição para a API (Login)
             // Transformar CPF em número
             User.Username = Regex.Replace(User.Username, @"\D", "");
-            var login = await ApiService.Login(User.Username, User.Password);
 
-            if (login == null)
+            try
             {
-                await Application.Current.MainPage.DisplayAlert("Erro", "Houve um erro interno", "OK");
-                return;
+                IsBusy = true;
+                App.Profile = await App.Api.Login(user);
+
+                // Credentials are saved only when none exist yet, so an existing entry is not
+                // replaced by newly typed values. Unticking Remember deletes the stored entry.
+                if (User.Remember)
+                {
+                    if(!App.Credential.CredentialExists)
+                        App.Credential.SaveCredentials(User.Username, User.Password);
+                }
+                else if (App.Credential.CredentialExists)
+                    App.Credential.DeleteCredentials();
+
+                _navigationService.ToMain();
+                _navigationService.ChangeDetailPage(new Views.ListProgramacaoPage());
             }
-            if (login.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+            catch (UnauthorizedAccessException)
             {
-                await Application.Current.MainPage.DisplayAlert("Erro", login.Message, "OK");
-                return;
+                IsBusy = false;
+                await _messageService.NotifyAsync("Acesso não autorizado", "Usuário ou senha, inválido!");
             }
-            if (login.StatusCode != System.Net.HttpStatusCode.OK)
+            catch (System.Threading.Tasks.TaskCanceledException)
             {
-                await Application.Current.MainPage.DisplayAlert("Erro", login.Message, "OK");
-                return;
+                IsBusy = false;
+                await _messageService.NotifyAsync("Ops!", "Não conseguimos comunicação com nosso serviço. Por favor, tente novamente mais tarde.");
             }
-            #endregion
+            catch (Exception)
+            {
+                IsBusy = false;
+                await _messageService.NotifyAsync("Ops!", "Desculpe, mas ocorreu um erro inesperado ao efetuar o login. Por favor, tente novamente.");
+            }
+            finally
+            {
+                // This also clears the busy flag on the success path, after navigation.
+                IsBusy = false;
+            }
+        }
 
-            #region Armazenando o usuário
-            var serializedUser = JsonConvert.SerializeObject(User);
-            Settings.User = serializedUser;
-            #endregion
-
-            #region Armazenando o Token
-            var serializedToken = JsonConvert.SerializeObject(login.Response);
-            Settings.Token = serializedToken;
-            #endregion
-
-            #region Exibindo tela de menu
-            await Application.Current.MainPage.Navigation.PushAsync(new Views.MenuPage());
-            await Application.Current.MainPage.Navigation.RemovePageAsync(Application.Current.MainPage.Navigation.NavigationStack[0]);
-            #endregion
-        });
-        public ICommand PrimeiroAcessoCommand => new Command(async () =>
+        private void EsqueciSenha()
         {
-            await Application.Current.MainPage.Navigation.PushAsync(new Views.PrimeiroAcessoPage1());
-            await Application.Current.MainPage.Navigation.RemovePageAsync(Application.Current.MainPage.Navigation.NavigationStack[0]);
-        });
-        public ICommand EsqueciSenhaCommand => new Command(async () =>
+            _navigationService.PushModalAsync(new Views.RecuperarAcessoPage());
+        }
+
+        void PrimeiroAcesso()
         {
-            await Application.Current.MainPage.Navigation.PushAsync(new Views.EsqueceuSenhaPage1());
-            await Application.Current.MainPage.Navigation.RemovePageAsync(Application.Current.MainPage.Navigation.NavigationStack[0]);
-        });
-        #endregion
+            _navigationService.PushModalAsync(new Views.PrimeiroAcessoPage());
+        }
     }
 }

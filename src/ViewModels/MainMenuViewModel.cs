@@ -27,6 +27,7 @@ namespace EVTANEX.ViewModels
         readonly string patrocinadores = "Patrocinadores";        
         readonly string participantes = "Participantes";        
         readonly string extras = "Extras";        
+        readonly string sobre = "Sobre";
         readonly string sair = "Sair";        
 
         public MainMenuViewModel()
@@ -44,7 +45,6 @@ namespace EVTANEX.ViewModels
 
             var areaParticipanteGroup = new ListGroupItem<MainMenuItem>
                 { 
-                    Key = areaParticipante,
                     new MainMenuItem
                     {
                         Title = home,
@@ -61,7 +61,6 @@ namespace EVTANEX.ViewModels
 
             var eventoGroup = new ListGroupItem<MainMenuItem>
             {
-                Key = evento,
                 new MainMenuItem
                 {
                     Title = programacao,
@@ -73,12 +72,23 @@ namespace EVTANEX.ViewModels
                     Title = patrocinadores,
                     Icon = "icon_person_18dp.png",
                     TargetType = typeof(Views.PatrocinadoresPage)
+                },
+                new MainMenuItem
+                {
+                    Title = participantes,
+                    Icon = "icon_people_18dp.png",
+                    TargetType = typeof(Views.ParticipantesPage)
                 }
             };
 
             var menuExtra = new ListGroupItem<MainMenuItem>
             {
-                Key = extras,
+                new MainMenuItem
+                {
+                    Title = sobre,
+                    Icon = "icon_info_18dp.png",
+                    TargetType = typeof(Views.AboutPage)
+                },
                 new MainMenuItem
                 {
                     Title = sair,
@@ -87,6 +97,9 @@ namespace EVTANEX.ViewModels
                 }
             };
 
+            areaParticipanteGroup.Key = areaParticipante;
+            eventoGroup.Key = evento;
+            menuExtra.Key = extras;
             MenuItems.Add(areaParticipanteGroup);
             MenuItems.Add(eventoGroup);
             MenuItems.Add(menuExtra);

@@ -1,8 +1,4 @@
-using EVTANEX.Helpers;
 using EVTANEX.Models;
-using EVTANEX.POM.Request.Responses;
-using EVTANEX.Services;
-using Newtonsoft.Json;
 using System;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
@@ -10,58 +6,63 @@ using Xamarin.Forms;
 
 namespace EVTANEX.ViewModels
 {
-    public class PrimeiroAcessoViewModel : BaseViewModel
+    class PrimeiroAcessoViewModel : BaseViewModel
     {
-        #region Properties
-        public User User { get; set; }
+        private User user;
 
-        public ICommand AcessarSistemaCommand => new Command(async () =>
+        public ICommand SolicitarCommand { get; }
+
+        public ICommand CancelCommand { get; }
+
+        public User User { get => user; set => SetProperty(ref user, value); }
+
+        public PrimeiroAcessoViewModel()
         {
-            #region Verificando se as senhas coincidem
-            if (User.Password != User.ConfirmPassword)
+            SolicitarCommand = new Command(SolicitarAcesso);
+            CancelCommand = new Command(Close);
+            User = new User();
+        }
+
+        async void SolicitarAcesso()
+        {
+            try
             {
-                await Application.Current.MainPage.DisplayAlert("Erro", "As Senhas não coincidem", "OK");
-                return;
+                // Only presence and, once the CPF is cleaned to its digits, a length of exactly 11
+                // digits are checked.
+                if (string.IsNullOrWhiteSpace(User.Username))
+                {
+                    await _messageService.NotifyAsync("Alerta", "O Campo CPF é obrigatório");
+                    return;
+                }
+                // Transformar CPF em número
+                User.Username = Regex.Replace(User.Username, @"\D", "");
+                if(User.Username.Length != 11)
+                {
+                    await _messageService.NotifyAsync("CPF inválido", "Para CPF é obrigatório 11 dígitos");
+                    return;
+                }
+
+                IsBusy = true;
+                var result = await App.Api.SolicitarAcesso(User);
+
+                // The server's reply text is shown to the user unchanged, and the modal closes
+                // after it is acknowledged.
+                await _messageService.NotifyAsync("Solicitação recebida", result);
+                await _navigationService.PopModal();
+
+                IsBusy = false;
             }
-            #endregion
-
-            #region Requisição para a API (Cadastro do Usuário)
-            // Transformar CPF em número
-            User.Username = Regex.Replace(User.Username, @"\D", "");
-            var response = await ApiService.SaveUser(User);
-
-            if (response == null)
+            catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Erro", "Houve um erro interno", "OK");
-                return;
+                IsBusy = false;
+                // Any failure shows the exception message itself to the user.
+                await _messageService.NotifyAsync("Não foi possível executar a operação", ex.Message);
             }
+        }
 
-            if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
-            {
-                await Application.Current.MainPage.DisplayAlert("Erro", response.Message, "OK");
-                return;
-            }
-
-            if (response.StatusCode != System.Net.HttpStatusCode.OK)
-            {
-                await Application.Current.MainPage.DisplayAlert("Erro", response.Message, "OK");
-                return;
-            }
-
-            // Caso seja bem sucedido (200 OK)
-            await Application.Current.MainPage.DisplayAlert("Sucesso !", response.Message, "OK");
-            #endregion
-
-            #region Armazenando o Token
-            var serializedToken = JsonConvert.SerializeObject(response.Response);
-            Settings.Token = serializedToken;
-            #endregion
-
-            #region Navegando para a página de atualização do Banco
-            await Application.Current.MainPage.Navigation.PushAsync(new Views.AtualizarDados());
-            await Application.Current.MainPage.Navigation.RemovePageAsync(Application.Current.MainPage.Navigation.NavigationStack[0]);
-            #endregion
-        });
-        #endregion
+        public void Close()
+        {
+            _navigationService.PopModal();
+        }
     }
 }

@@ -1,5 +1,3 @@
-using EVTANEX.Lib;
-using EVTANEX.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,0 +1,8 @@
+namespace EVTANEX.Models
+{
+    public class Patrocinador
+    {
+        public string Nome { get; set; }
+        public TipoPatrocinador TipoPatrocinador { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EVTANEX.Models
+{
+    public class TipoPatrocinador
+    {
+        public string Nome { get; set; }
+    }
+}
