@@ -124,7 +124,7 @@ namespace Host
             lines.Add($"\n===== {(string.IsNullOrEmpty(page.Title) ? page.GetType().Name : page.Title)} =====");
             foreach (var item in page.ToolbarItems)
                 lines.Add($"{Number(_ => ((IMenuItemController)item).Activate())} (barra) {item.Text ?? (item.IconImageSource as FileImageSource)?.File}");
-            if (Application.Current.MainPage is MasterDetailPage master && !master.IsPresented)
+            if (Application.Current.MainPage is MasterDetailPage master && !master.IsPresented && master.Navigation.ModalStack.Count == 0)
                 lines.Add("(menu: digite 'menu')");
             Walk(page, 0);
             return string.Join("\n", lines);
