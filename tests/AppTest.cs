@@ -124,7 +124,20 @@ namespace Tests
             login.User.Remember = remember;
             Run(login.LoginCommand);
             await Until(() => Top is EVTANEX.Views.ListProgramacaoPage);
+            await Loaded();
         }
+
+        /// <summary>
+        /// Waits until the page on top has loaded what it shows.
+        /// </summary>
+        protected static Task Loaded() => Until(() => Top.BindingContext switch
+        {
+            EVTANEX.ViewModels.PatrocinadoresViewModel vm => vm.Patrocinadores != null,
+            EVTANEX.ViewModels.ParticipantesViewModel vm => vm.Participantes != null,
+            EVTANEX.ViewModels.ProgramacaoViewModel vm => vm.ProgramacoesExpanded != null,
+            EVTANEX.ViewModels.BaseViewModel vm => !vm.IsBusy || Phone.Dialogs.Count > 0,
+            _ => true
+        });
 
         /// <summary>
         /// Taps a menu item as the phone does, through the menu list's ItemTapped.
