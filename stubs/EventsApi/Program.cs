@@ -19,8 +19,9 @@ var perguntas = new List<JsonObject>();
 
 Participante PorCpf(string cpf) => seed.Participantes.FirstOrDefault(p => p.Username == cpf);
 
-// The talks grouped by day, as the app reads them: [{Data, Palestras}].
-object PorDia(IEnumerable<Palestra> palestras) => palestras
+// The talks grouped by day, as the app reads them: [{Data, Palestras}]; a participant's own
+// bookings come marked IsAgendado.
+object PorDia(IEnumerable<Palestra> palestras, bool agendadas = false) => palestras
     .GroupBy(p => DateTime.Today.AddDays(p.Dia))
     .OrderBy(g => g.Key)
     .Select(g => new
@@ -28,7 +29,7 @@ object PorDia(IEnumerable<Palestra> palestras) => palestras
         Data = g.Key,
         Palestras = g.Select(p => new
         {
-            p.Id, p.Nome, p.Resumo, p.Horario,
+            p.Id, p.Nome, p.Resumo, p.Horario, IsAgendado = agendadas,
             Palestrantes = p.Palestrantes.Select(id => seed.Participantes.First(x => x.Id == id).Perfil())
         })
     }).ToList();
@@ -122,7 +123,7 @@ app.MapPost("/api/palestras/agenda/remover", (JsonObject body) =>
 app.MapGet("/api/palestras/participante/{id}", (string id) =>
 {
     lock (state)
-        return PorDia(TodasPalestras().Where(p => agendamentos.Contains((id, p.Id))));
+        return PorDia(TodasPalestras().Where(p => agendamentos.Contains((id, p.Id))), true);
 });
 
 app.MapPost("/api/palestras/enviarPergunta", (JsonObject pergunta) =>
