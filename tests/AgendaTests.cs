@@ -4,6 +4,7 @@ using EVTANEX.ViewModels;
 using EVTANEX.Views;
 using System.Linq;
 using System.Threading.Tasks;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Tests
@@ -81,13 +82,16 @@ namespace Tests
             var vm = await Agenda(3);
             var palestra = vm.AgendamentosExpanded[0][0];
             Run(vm.AvaliarCommand, palestra);
-            var avaliar = Vm<AvaliarViewModel>(Assert.IsType<AvaliarPage>(Top));
-            await Until(() => avaliar.IconeEstrela);
+            var page = Assert.IsType<AvaliarPage>(Top);
+            var avaliar = Vm<AvaliarViewModel>(page);
+            var estrelas = ((StackLayout)page.FindByName("StarsGroup")).Children.Cast<Image>();
+            await Until(() => estrelas.All(e => e.Source != null));
             Assert.False(avaliar.CamposVisiveis);
+            Assert.All(estrelas, e => Assert.Equal("ic_star_border_grey_600_18dp.png", ((FileImageSource)e.Source).File));
 
             Run(avaliar.EstrelaCommand, "4");
             Assert.True(avaliar.CamposVisiveis);
-            Assert.Equal(4, avaliar.IconeEstrela.Count(i => i == "ic_star_yellow_600_18dp.png"));
+            Assert.Equal(4, estrelas.Count(e => ((FileImageSource)e.Source).File == "ic_star_yellow_600_18dp.png"));
             Run(avaliar.EnviarAvaliacaoCommand);
             Assert.Equal("Atenção|Campo comentário é obrigatório", await Alert());
 

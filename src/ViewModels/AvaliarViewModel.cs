@@ -104,6 +104,9 @@ namespace EVTANEX.ViewModels
             {
                 IconeEstrela[i] = (i < value ? "ic_star_yellow_600_18dp.png" : "ic_star_border_grey_600_18dp.png");
             }
+            // The array is filled after it is set, so the bound stars are told again; they bind
+            // one way, as a star written back into the string array would throw.
+            Notify(nameof(IconeEstrela));
             CamposVisiveis = value > 0;
         }
 

@@ -51,7 +51,8 @@ namespace Host
             if (dialog is AlertArguments alert)
             {
                 Console.WriteLine($"\n*** {alert.Title}\n{alert.Message}");
-                buttons.Add(alert.Accept);
+                if (alert.Accept != null)
+                    buttons.Add(alert.Accept);
                 if (alert.Cancel != null)
                     buttons.Add(alert.Cancel);
             }
@@ -69,7 +70,7 @@ namespace Host
             if (sheet != null)
                 sheet.SetResult(buttons[choice - 1]);
             else
-                ((AlertArguments)dialog).SetResult(choice == 1);
+                ((AlertArguments)dialog).SetResult(((AlertArguments)dialog).Accept != null && choice == 1);
         }
 
         void Act(string input)
@@ -205,7 +206,7 @@ namespace Host
                 case Switch toggle:
                     return $"{Number(_ => toggle.IsToggled = !toggle.IsToggled)} ({(toggle.IsToggled ? "X" : " ")})";
                 case Image image:
-                    return ImageName(image.Source);
+                    return Tap(image) is TapGestureRecognizer imageTap ? $"{Number(_ => imageTap.SendTapped(image))} {ImageName(image.Source)}" : ImageName(image.Source);
                 default:
                     return "";
             }
