@@ -171,7 +171,7 @@ namespace Host
                 foreach (var child in inner.Where(HasAction))
                     Walk(child, depth + 1);
             }
-            else if (!HasAction(element) || (element is StackLayout stack && stack.Orientation == StackOrientation.Horizontal && Children(element).All(IsLeaf)))
+            else if (element is StackLayout stack && stack.Orientation == StackOrientation.Horizontal && (!HasAction(element) || Children(element).All(IsLeaf)))
             {
                 var text = string.Join(" ", Children(element).Select(c => IsLeaf(c) ? Token(c) : string.Join(" ", Texts(c))).Where(t => t.Length > 0));
                 if (text.Length > 0)
