@@ -94,6 +94,7 @@ namespace Tests
             Assert.Equal(4, estrelas.Count(e => ((FileImageSource)e.Source).File == "ic_star_yellow_600_18dp.png"));
             Run(avaliar.EnviarAvaliacaoCommand);
             Assert.Equal("Atenção|Campo comentário é obrigatório", await Alert());
+            Assert.Empty(await App.Api.GetAllAvaliacaoByPalestra(palestra));
 
             avaliar.Avaliacao.Text = "Muito útil";
             Run(avaliar.EnviarAvaliacaoCommand);

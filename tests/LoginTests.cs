@@ -96,11 +96,13 @@ namespace Tests
             Phone.Start();
             Run(Vm<LoginViewModel>().PrimeiroAcessoCommand);
             var vm = Vm<PrimeiroAcessoViewModel>();
+            var impressas = Server.Output.Count;
             Run(vm.SolicitarCommand);
             Assert.Equal("Alerta|O Campo CPF é obrigatório", await Alert());
             vm.User.Username = "1234";
             Run(vm.SolicitarCommand);
             Assert.Equal("CPF inválido|Para CPF é obrigatório 11 dígitos", await Alert());
+            Assert.Equal(impressas, Server.Output.Count);
             vm.User.Username = "99999999999";
             Run(vm.SolicitarCommand);
             Assert.Equal("Não foi possível executar a operação|CPF não encontrado entre os participantes do evento.", await Alert());
