@@ -51,7 +51,6 @@ namespace Tests
                 try { client.GetAsync(Url).Wait(); break; }
                 catch when (tries < 100) { Thread.Sleep(100); }
             }
-            Environment.SetEnvironmentVariable("EVENTS_API_URL", Url);
             Environment.SetEnvironmentVariable("APP_DATA_DIR", Path.Combine(Path.GetTempPath(), "app-tests-" + Url.GetHashCode()));
         }
 

@@ -14,6 +14,11 @@ namespace Tests
     {
         public MenuTests(ApiServer server) : base(server) { }
 
+        /// <summary>
+        /// The pencil in the menu header.
+        /// </summary>
+        static void TapPencil() => Run(((MainMenuViewModel)((MasterDetailPage)App.MainPage).Master.BindingContext).EditCommand);
+
         [Theory]
         [InlineData("Perfil", typeof(PerfilPage))]
         [InlineData("Agenda", typeof(AgendaPage))]
@@ -55,7 +60,7 @@ namespace Tests
         public async Task EditarPerfil_SavesTheProfile_AndReturnsToMain_OrCancelsToPerfil()
         {
             await Login("34567890123", "bruno");
-            Run(((MainMenuViewModel)((MasterDetailPage)App.MainPage).Master.BindingContext).EditCommand);
+            TapPencil();
             var vm = Vm<EditarPerfilViewModel>(Assert.IsType<EditarPerfilPage>(Top));
             vm.Profile.Telefone = "(31) 90000-0000";
             Run(vm.UpdateCommand);
@@ -64,7 +69,7 @@ namespace Tests
             var bruno = (await EVTANEX.App.Api.GetAllParticipante()).Single(p => p.Nome == "Bruno Costa");
             Assert.Equal("(31) 90000-0000", bruno.Telefone);
 
-            Run(((MainMenuViewModel)((MasterDetailPage)App.MainPage).Master.BindingContext).EditCommand);
+            TapPencil();
             Run(Vm<EditarPerfilViewModel>().CancelCommand);
             Assert.IsType<PerfilPage>(Top);
         }
@@ -73,7 +78,7 @@ namespace Tests
         public async Task EditarPerfil_ShowsItsMessage_WhenTheApiRefuses()
         {
             await Login();
-            Run(((MainMenuViewModel)((MasterDetailPage)App.MainPage).Master.BindingContext).EditCommand);
+            TapPencil();
             var vm = Vm<EditarPerfilViewModel>();
             vm.Profile.Id = "desconhecido";
             Run(vm.UpdateCommand);
@@ -88,7 +93,7 @@ namespace Tests
             File.WriteAllBytes(photo, new byte[] { 1, 2, 3 });
             Environment.SetEnvironmentVariable("PHOTO_FILE", photo);
             await Login("34567890123", "bruno");
-            Run(((MainMenuViewModel)((MasterDetailPage)App.MainPage).Master.BindingContext).EditCommand);
+            TapPencil();
             var vm = Vm<EditarPerfilViewModel>();
 
             Run(vm.ChooseMethodTakeImageCommand);
@@ -109,7 +114,7 @@ namespace Tests
         public async Task AlterarImagem_WithoutCameraOrGallery_ShowsItsMessage(string method, string message)
         {
             await Login();
-            Run(((MainMenuViewModel)((MasterDetailPage)App.MainPage).Master.BindingContext).EditCommand);
+            TapPencil();
             Run(Vm<EditarPerfilViewModel>().ChooseMethodTakeImageCommand);
             await Alert(method);
             Assert.Equal(message, await Alert());

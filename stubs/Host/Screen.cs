@@ -48,7 +48,8 @@ namespace Host
         void Answer(object dialog)
         {
             var buttons = new List<string>();
-            if (dialog is AlertArguments alert)
+            var alert = dialog as AlertArguments;
+            if (alert != null)
             {
                 Console.WriteLine($"\n*** {alert.Title}\n{alert.Message}");
                 if (alert.Accept != null)
@@ -70,7 +71,7 @@ namespace Host
             if (sheet != null)
                 sheet.SetResult(buttons[choice - 1]);
             else
-                ((AlertArguments)dialog).SetResult(((AlertArguments)dialog).Accept != null && choice == 1);
+                alert.SetResult(alert.Accept != null && choice == 1);
         }
 
         void Act(string input)
@@ -78,6 +79,7 @@ namespace Host
             var app = Application.Current;
             var modals = app.MainPage.Navigation.ModalStack;
             var master = app.MainPage as MasterDetailPage;
+            var stack = (master?.Detail ?? app.MainPage).Navigation;
             if (input == "menu" && master != null)
                 master.IsPresented = true;
             else if (input == "back")
@@ -86,8 +88,8 @@ namespace Host
                     app.MainPage.Navigation.PopModalAsync();
                 else if (master != null && master.IsPresented)
                     master.IsPresented = false;
-                else if ((master?.Detail ?? app.MainPage).Navigation.NavigationStack.Count > 1)
-                    (master?.Detail ?? app.MainPage).Navigation.PopAsync();
+                else if (stack.NavigationStack.Count > 1)
+                    stack.PopAsync();
             }
             else if (input.Length > 0)
             {
