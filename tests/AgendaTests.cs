@@ -86,6 +86,7 @@ namespace Tests
             var avaliar = Vm<AvaliarViewModel>(page);
             var estrelas = ((StackLayout)page.FindByName("StarsGroup")).Children.Cast<Image>();
             await Until(() => estrelas.All(e => e.Source != null));
+            Assert.Contains(page.Descendants().OfType<Label>(), l => l.Text == palestra.Nome);
             Assert.False(avaliar.CamposVisiveis);
             Assert.All(estrelas, e => Assert.Equal("ic_star_border_grey_600_18dp.png", ((FileImageSource)e.Source).File));
 
@@ -107,6 +108,7 @@ namespace Tests
             avaliar = Vm<AvaliarViewModel>();
             await Until(() => avaliar.CamposVisiveis);
             Assert.Equal(4, avaliar.Avaliacao.Rating);
+            Assert.Contains(Top.Descendants().OfType<Label>(), l => l.Text == palestra.Nome);
             Run(avaliar.CancelCommand);
             await Until(() => Top is AgendaPage);
             await App.Api.RemoverAgendamentoPalestra(palestra);

@@ -103,9 +103,11 @@ namespace Tests
             Run(vm.UpdateCommand);
             await Alert();
 
-            await Login("34567890123", "bruno");
+            await Until(() => App.MainPage is Main main && main.Detail != null);
+            Assert.Equal("data:image/png;base64,AQID", ((MainMenuViewModel)((MasterDetailPage)App.MainPage).Master.BindingContext).Profile.ImageBase64);
             Menu("Perfil");
-            Assert.Equal("data:image/png;base64,AQID", Vm<PerfilViewModel>().Profile.ImageBase64);
+            var profile = Vm<PerfilViewModel>().Profile;
+            Assert.Equal(("data:image/png;base64,AQID", "34567890123"), (profile.ImageBase64, profile.Username));
         }
 
         [Theory]

@@ -78,8 +78,10 @@ namespace EVTANEX.ViewModels
                 {
                     Avaliacao = new Avaliacao { Username = Profile.Username, Participante = Profile };
                 }
-                // Set after both paths so a new rating is also tied to this talk.
+                // Set after both paths so a new rating is also tied to this talk; the page is
+                // told again so it shows the talk's name.
                 Avaliacao.Palestra = palestra;
+                Notify(nameof(Avaliacao));
                 UpdateStatusEstrelas(Avaliacao.Rating);
             }
             catch (Exception)

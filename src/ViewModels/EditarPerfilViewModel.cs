@@ -23,8 +23,8 @@ namespace EVTANEX.ViewModels
         }
 
         /// <summary>
-        /// The app returns to the main page only after the API call succeeds. On any exception the
-        /// user stays on this page and can try again.
+        /// The app returns to the main page only after the API call succeeds, with App.Profile set
+        /// to the saved profile. On any exception the user stays on this page and can try again.
         /// </summary>
         async void UpdateProfile()
         {
@@ -32,6 +32,7 @@ namespace EVTANEX.ViewModels
             {
                 IsBusy = true;
                 await App.Api.UpdateProfile(Profile);
+                App.Profile = Profile;
                 IsBusy = false;
 
                 await _messageService.NotifyAsync("Atualizado", "Informações do participante alterada.");
@@ -107,7 +108,8 @@ namespace EVTANEX.ViewModels
         /// A null file means nothing was taken or picked, and the profile stays unchanged. A new
         /// Participante is built instead of setting ImageBase64 on the current one. SetProperty
         /// then sees a different reference and raises PropertyChanged for Profile. Any field not
-        /// copied here is dropped from the new profile.
+        /// copied here is dropped from the new profile; Username is kept, as ratings read it from
+        /// App.Profile once the profile is saved.
         /// </summary>
         private void ChangeImageInProfile(MediaFile file)
         {
@@ -123,7 +125,8 @@ namespace EVTANEX.ViewModels
                 ImageBase64 = imageBase64,
                 Nome = Profile.Nome,
                 Site = Profile.Site,
-                Telefone = Profile.Telefone
+                Telefone = Profile.Telefone,
+                Username = Profile.Username
             };
         }
     }
