@@ -14,10 +14,12 @@ namespace Tests
     {
         public MenuTests(ApiServer server) : base(server) { }
 
+        static MainMenuViewModel MenuVm() => Vm<MainMenuViewModel>(((MasterDetailPage)App.MainPage).Master);
+
         /// <summary>
         /// The pencil in the menu header.
         /// </summary>
-        static void TapPencil() => Run(((MainMenuViewModel)((MasterDetailPage)App.MainPage).Master.BindingContext).EditCommand);
+        static void TapPencil() => Run(MenuVm().EditCommand);
 
         [Theory]
         [InlineData("Perfil", typeof(PerfilPage))]
@@ -104,7 +106,7 @@ namespace Tests
             await Alert();
 
             await Until(() => App.MainPage is Main main && main.Detail != null);
-            Assert.Equal("data:image/png;base64,AQID", ((MainMenuViewModel)((MasterDetailPage)App.MainPage).Master.BindingContext).Profile.ImageBase64);
+            Assert.Equal("data:image/png;base64,AQID", MenuVm().Profile.ImageBase64);
             Menu("Perfil");
             var profile = Vm<PerfilViewModel>().Profile;
             Assert.Equal(("data:image/png;base64,AQID", "34567890123"), (profile.ImageBase64, profile.Username));
