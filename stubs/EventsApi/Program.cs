@@ -15,7 +15,6 @@ var seed = JsonSerializer.Deserialize<Seed>(File.ReadAllText(Path.Combine(AppCon
 var state = new object();
 var tokens = new ConcurrentDictionary<string, string>();
 var agendamentos = new HashSet<(string ParticipanteId, int PalestraId)>();
-var perguntas = new List<JsonObject>();
 
 Participante PorCpf(string cpf) => seed.Participantes.FirstOrDefault(p => p.Username == cpf);
 
@@ -128,8 +127,6 @@ app.MapGet("/api/palestras/participante/{id}", (string id) =>
 
 app.MapPost("/api/palestras/enviarPergunta", (JsonObject pergunta) =>
 {
-    lock (state)
-        perguntas.Add(pergunta);
     Console.WriteLine($"[pergunta de {pergunta["Nome"]} <{pergunta["Email"]}> sobre '{pergunta["NomePalestra"]}'] {pergunta["Pergunta"]}");
     return Results.Ok();
 });
