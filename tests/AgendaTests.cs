@@ -2,6 +2,7 @@ using EVTANEX;
 using EVTANEX.Models;
 using EVTANEX.ViewModels;
 using EVTANEX.Views;
+using Host;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -112,6 +113,13 @@ namespace Tests
             Run(avaliar.CancelCommand);
             await Until(() => Top is AgendaPage);
             await App.Api.RemoverAgendamentoPalestra(palestra);
+
+            // A new start has no token, so the rating isn't loaded; a star then changes nothing.
+            Phone.Start();
+            avaliar = Vm<AvaliarViewModel>(new AvaliarPage(palestra));
+            Assert.StartsWith("Ops.|", await Alert());
+            Run(avaliar.EstrelaCommand, "3");
+            Assert.Null(avaliar.Avaliacao);
         }
     }
 }

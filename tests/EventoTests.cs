@@ -1,4 +1,5 @@
 using EVTANEX.ViewModels;
+using EVTANEX.Views;
 using Host;
 using System.Linq;
 using System.Threading.Tasks;
@@ -11,13 +12,18 @@ namespace Tests
         public EventoTests(ApiServer server) : base(server) { }
 
         [Fact]
-        public async Task Patrocinadores_AreGroupedByTier_InTheTiersOrder()
+        public async Task Patrocinadores_AreGroupedByTier_InTheTiersOrder_OrAFailureIsShown()
         {
             await Login();
             Menu("Patrocinadores");
             await Loaded();
             Assert.Equal(new[] { "Ouro: Banco Azul", "Prata: Tech Sul, Café Bom", "Bronze: Gráfica Rápida" },
                 Vm<PatrocinadoresViewModel>().Patrocinadores.Select(g => g.Key + ": " + string.Join(", ", g.Select(p => p.Nome))));
+
+            // A new start has no token, so the API refuses.
+            Phone.Start();
+            new PatrocinadoresPage();
+            Assert.StartsWith("|Desculpe, mas houve uma falha ao carregar a lista de patrocinadores.", await Alert());
         }
 
         [Fact]

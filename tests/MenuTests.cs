@@ -109,7 +109,8 @@ namespace Tests
             Assert.Equal("data:image/png;base64,AQID", MenuVm().Profile.ImageBase64);
             Menu("Perfil");
             var profile = Vm<PerfilViewModel>().Profile;
-            Assert.Equal(("data:image/png;base64,AQID", "34567890123"), (profile.ImageBase64, profile.Username));
+            Assert.Equal(("data:image/png;base64,AQID", "34567890123", "Quinze anos de experiência em aplicativos móveis."),
+                (profile.ImageBase64, profile.Username, profile.MiniCurriculo));
         }
 
         [Theory]

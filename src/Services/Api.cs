@@ -310,8 +310,8 @@ namespace EVTANEX.Services
         }
 
         /// <summary>
-        /// Sends a POST with no body, the name going in the query string; the status is not
-        /// checked, so an error body that deserializes to null ends as ArgumentNullException.
+        /// Sends a POST with no body, the name going in the query string; a failed status throws,
+        /// and a body that deserializes to null ends as ArgumentNullException.
         /// </summary>
         public async Task<Evento> GetEventoByName(string pNome)
         {
@@ -323,6 +323,11 @@ namespace EVTANEX.Services
                 var uri = new Uri(url);
 
                 var response = await Client.PostAsync(url, null);
+                if (!response.IsSuccessStatusCode)
+                {
+                    var StatusCode = response.StatusCode.ToString();
+                    throw new Exception(StatusCode);
+                }
 
                 var responseResult = await response.Content.ReadAsStringAsync();
                 var evento = JsonConvert.DeserializeObject<Evento>(responseResult);

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Xamarin.Forms;
 
 namespace EVTANEX.ViewModels
 {
@@ -44,8 +45,8 @@ namespace EVTANEX.ViewModels
         public AvaliacoesViewModel(Palestra pPalestra)
         {
             Palestra = pPalestra;
-            // Runs on a worker thread, so the properties are set off the UI thread.
-            Task.Run(() => Init());
+            // Runs on the UI thread, as the bound properties and the alert need it.
+            Device.BeginInvokeOnMainThread(() => Init());
         }
 
         public async Task Init()

@@ -57,8 +57,9 @@ namespace EVTANEX.ViewModels
             EnviarAvaliacaoCommand = new Command(EnviarAvaliacao);
             CancelCommand = new Command(Close);
 
-            // Init is async void, so Task.Run only starts it; failures are handled inside Init.
-            Task.Run(() =>
+            // Init is async void, so this only starts it, on the UI thread; failures are handled
+            // inside Init.
+            Device.BeginInvokeOnMainThread(() =>
             {
                 Init(pPalestra);
             });
@@ -116,7 +117,8 @@ namespace EVTANEX.ViewModels
         public void AlterarEstrelasAtivas(object sender)
         {
             // The command parameter must be a string holding an integer, normally "1" to "5";
-            // anything else throws here.
+            // anything else throws here. Until a rating is loaded a star changes nothing.
+            if (Avaliacao == null) return;
             Avaliacao.Rating = int.Parse((string)sender);
             UpdateStatusEstrelas(Avaliacao.Rating);
         }

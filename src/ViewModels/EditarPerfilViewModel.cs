@@ -107,9 +107,8 @@ namespace EVTANEX.ViewModels
         /// <summary>
         /// A null file means nothing was taken or picked, and the profile stays unchanged. A new
         /// Participante is built instead of setting ImageBase64 on the current one. SetProperty
-        /// then sees a different reference and raises PropertyChanged for Profile. Any field not
-        /// copied here is dropped from the new profile; Username is kept, as ratings read it from
-        /// App.Profile once the profile is saved.
+        /// then sees a different reference and raises PropertyChanged for Profile. Every field is
+        /// copied, so nothing is lost once the profile is saved and becomes App.Profile.
         /// </summary>
         private void ChangeImageInProfile(MediaFile file)
         {
@@ -126,7 +125,8 @@ namespace EVTANEX.ViewModels
                 Nome = Profile.Nome,
                 Site = Profile.Site,
                 Telefone = Profile.Telefone,
-                Username = Profile.Username
+                Username = Profile.Username,
+                MiniCurriculo = Profile.MiniCurriculo
             };
         }
     }

@@ -50,12 +50,15 @@ namespace EVTANEX.ViewModels
                 IsBusy = true;
                 App.Profile = await App.Api.Login(user);
 
-                // Credentials are saved only when none exist yet, so an existing entry is not
-                // replaced by newly typed values. Unticking Remember deletes the stored entry.
+                // A stored entry that differs from the typed values is replaced, so one account is
+                // kept. Unticking Remember deletes the stored entry.
                 if (User.Remember)
                 {
-                    if(!App.Credential.CredentialExists)
+                    if (App.Credential.Username != User.Username || App.Credential.Password != User.Password)
+                    {
+                        App.Credential.DeleteCredentials();
                         App.Credential.SaveCredentials(User.Username, User.Password);
+                    }
                 }
                 else if (App.Credential.CredentialExists)
                     App.Credential.DeleteCredentials();

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using Xamarin.Forms;
 
 namespace EVTANEX.ViewModels
 {
@@ -26,7 +27,7 @@ namespace EVTANEX.ViewModels
 
         public ParticipantesViewModel()
         {
-            Task.Run(() => LoadParticipantes());
+            Device.BeginInvokeOnMainThread(() => LoadParticipantes());
         }
 
         private async System.Threading.Tasks.Task LoadParticipantes()
@@ -38,8 +39,8 @@ namespace EVTANEX.ViewModels
                 IList<Participante> tempParticipantes = await App.Api.GetAllParticipante();
                 foreach (Participante item in tempParticipantes)
                 {
-                    // Throws on an empty or null name; the catch below then drops the whole list.
-                    String inicial = item.Nome[0].ToString();
+                    // An empty or null name goes to a group with a blank initial.
+                    String inicial = string.IsNullOrEmpty(item.Nome) ? "" : item.Nome[0].ToString();
                     // Uses only the first char, so a separate combining accent after it is never
                     // part of the initial.
                     inicial = inicial.Normalize(NormalizationForm.FormC);

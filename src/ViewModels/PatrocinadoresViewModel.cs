@@ -19,7 +19,7 @@ namespace EVTANEX.ViewModels
 
         public PatrocinadoresViewModel()
         {
-            System.Threading.Tasks.Task.Run(()=> 
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(()=>
             {
                 LoadItens();
             });
@@ -59,7 +59,8 @@ namespace EVTANEX.ViewModels
             }
             catch
             {
-                throw;
+                IsBusy = false;
+                await _messageService.NotifyAsync("", "Desculpe, mas houve uma falha ao carregar a lista de patrocinadores. Por favor tente novamente");
             }
             finally
             {

@@ -80,7 +80,7 @@ namespace EVTANEX.ViewModels
 
             // Loads the event "RENBETO" first; other events load through OpenProgramacao using the
             // button text as the event name.
-            Task.Run(() => Init());
+            Device.BeginInvokeOnMainThread(() => Init());
         }
 
         private async System.Threading.Tasks.Task Init()
@@ -89,7 +89,7 @@ namespace EVTANEX.ViewModels
             {
                 await InitializeGroups("RENBETO");
                 // InitializeGroups shows its own errors without throwing; the list may then be
-                // null or partly filled.
+                // empty or partly filled.
                 if (TodasProgramacoes == null)
                     return;
                 UpdateExpandedGroups();
@@ -229,10 +229,10 @@ namespace EVTANEX.ViewModels
             try
             {
                 IsBusy = true;
+                // Emptied first, so a failed load shows no talks of the previous event.
+                TodasProgramacoes = new ObservableCollection<ExpandableListGroup<Palestra>>();
                 ICollection<Palestra> listaDePalestras = await App.Api.GetAllPalestraByEvento(pGroup);
                 ICollection<Palestra> palestrasAgendadas = await App.Api.GetAllPalestraAgendadas(Profile.Id);
-
-                TodasProgramacoes = new ObservableCollection<ExpandableListGroup<Palestra>>();
 
                 foreach (Palestra evento in listaDePalestras)
                 {
