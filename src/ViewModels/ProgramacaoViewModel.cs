@@ -90,8 +90,6 @@ namespace EVTANEX.ViewModels
                 await InitializeGroups("RENBETO");
                 // InitializeGroups shows its own errors without throwing; the list may then be
                 // empty or partly filled.
-                if (TodasProgramacoes == null)
-                    return;
                 UpdateExpandedGroups();
             }
             catch (Exception)
@@ -160,8 +158,6 @@ namespace EVTANEX.ViewModels
         {
             TitleList = pNomeEvento;
             await InitializeGroups(pNomeEvento);
-            if (TodasProgramacoes == null)
-                return;
             UpdateExpandedGroups();
         }
 
