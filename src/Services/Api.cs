@@ -565,7 +565,7 @@ namespace EVTANEX.Services
         /// Sends the logged-in user's Username and the talk's Id; a "null" body gives back a null
         /// Avaliacao.
         /// </summary>
-        public async Task<Avaliacao> GetSigleAvaliacao(Palestra palestra)
+        public async Task<Avaliacao> GetSingleAvaliacao(Palestra palestra)
         {
             var requestParams = new Dictionary<string, dynamic> ()
                 {

@@ -54,9 +54,9 @@ namespace EVTANEX.Services
 		/// <summary>
 		/// A blank username or password is silently ignored and nothing is saved.
 		/// </summary>
-		public void SaveCredentials(string username, string passsword)
+		public void SaveCredentials(string username, string password)
 		{
-			if(string.IsNullOrWhiteSpace(username) || string.IsNullOrWhiteSpace(passsword))
+			if(string.IsNullOrWhiteSpace(username) || string.IsNullOrWhiteSpace(password))
 			{
 				return;
 			}
@@ -66,7 +66,7 @@ namespace EVTANEX.Services
 				Username = username
 			};
 
-			account.Properties.Add("Password", passsword);
+			account.Properties.Add("Password", password);
 			AccountStore.Create().Save(account, App.Name);
 		}
     }

@@ -21,6 +21,6 @@ namespace EVTANEX.Services
         Task<ICollection<Palestra>> GetAllPalestraAgendadas(string userId);
         Task<ICollection<Avaliacao>> GetAllAvaliacaoByPalestra(Palestra pPalestra);
         Task SendAvaliacao(Avaliacao avaliacao);
-        Task<Avaliacao> GetSigleAvaliacao(Palestra palestra);
+        Task<Avaliacao> GetSingleAvaliacao(Palestra palestra);
     }
 }

@@ -6,6 +6,6 @@ namespace EVTANEX.Services
         string Password { get; }
         bool CredentialExists { get; }
         void DeleteCredentials();
-        void SaveCredentials(string username, string passsword);
+        void SaveCredentials(string username, string password);
     }
 }

@@ -13,11 +13,11 @@ namespace EVTANEX.Services
 
 			return result;
 		}
-		public async Task<string> DisplayActionSheet(string pTitle, string pDestrution, string[] pButtons)
+		public async Task<string> DisplayActionSheet(string pTitle, string pDestruction, string[] pButtons)
 		{
 			var Page = Application.Current.MainPage;
 
-			string result = await Page.DisplayActionSheet(pTitle, "Cancelar", pDestrution, pButtons);
+			string result = await Page.DisplayActionSheet(pTitle, "Cancelar", pDestruction, pButtons);
 
 			return result;
 		}

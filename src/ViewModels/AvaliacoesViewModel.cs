@@ -22,13 +22,13 @@ namespace EVTANEX.ViewModels
                 SetProperty(ref palestra, value);
             }
         }
-        ICollection<Avaliacao> avaliacaos;
+        ICollection<Avaliacao> avaliacoes;
         public ICollection<Avaliacao> Avaliacoes
         {
-            get { return avaliacaos; }
+            get { return avaliacoes; }
             set
             {
-                SetProperty(ref avaliacaos, value);
+                SetProperty(ref avaliacoes, value);
             }
         }
         string mediaAvaliacao;

@@ -71,7 +71,7 @@ namespace EVTANEX.ViewModels
             {
                 IsBusy = true;
 
-                Avaliacao = await App.Api.GetSigleAvaliacao(palestra);
+                Avaliacao = await App.Api.GetSingleAvaliacao(palestra);
                 // When the server has no rating from this user, a blank one is made for the
                 // current profile, with Rating 0, so every star is empty and the fields stay
                 // hidden.

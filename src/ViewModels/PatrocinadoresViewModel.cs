@@ -40,17 +40,17 @@ namespace EVTANEX.ViewModels
 
                 foreach (var tipoPatrocinador in tiposPatrocinadores)
                 {
-                    ListGroupItem<Patrocinador> grouip = new ListGroupItem<Patrocinador>() { Key = tipoPatrocinador.Nome };
+                    ListGroupItem<Patrocinador> grupo = new ListGroupItem<Patrocinador>() { Key = tipoPatrocinador.Nome };
 
                     // Sponsors are matched to a tier by name, not by id. A sponsor whose tier name
                     // matches no returned tier is left out of every group. A tier with no sponsors
                     // still gets an empty group.
                     var itensDoGrupo = patrocinadores.Where(x => x.TipoPatrocinador.Nome.Equals(tipoPatrocinador.Nome)).ToList();
 
-                    foreach (var itens in itensDoGrupo)
-                        grouip.Add(itens);
+                    foreach (var patrocinador in itensDoGrupo)
+                        grupo.Add(patrocinador);
 
-                    newPatrocinadores.Add(grouip);
+                    newPatrocinadores.Add(grupo);
                 }
 
                 // The whole grouped collection is replaced in one assignment, so bindings see one
