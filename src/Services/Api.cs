@@ -4,6 +4,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -69,7 +70,7 @@ namespace EVTANEX.Services
                 var response = await Client.PostAsync(new Uri($"{baseUrl}api/Account/login"), content);
                 // A 401 is raised as UnauthorizedAccessException so callers can tell wrong
                 // credentials apart from any other failure.
-                if ((int)response.StatusCode == 401)
+                if (response.StatusCode == HttpStatusCode.Unauthorized)
                 {
                     throw new UnauthorizedAccessException();
                 }
@@ -104,63 +105,53 @@ namespace EVTANEX.Services
         public async Task<IList<Participante>> GetAllParticipante()
         {
             var url = $"{baseUrl}api/participante";
-            var uri = new Uri(url);
             var response = await this.Client.GetAsync(url);
             if (!response.IsSuccessStatusCode)
             {
-                var StatusCode = response.StatusCode.ToString();
-                throw new Exception(StatusCode);
+                throw new Exception(response.StatusCode.ToString());
             }
 
             var responseResult = await response.Content.ReadAsStringAsync();
 
-            var re = JsonConvert.DeserializeObject<JObject[]>(responseResult);
+            var grupos = JsonConvert.DeserializeObject<JObject[]>(responseResult);
 
-            IList<Participante> parts = new List<Participante>();
-            foreach (var item in re)
+            IList<Participante> participantes = new List<Participante>();
+            foreach (var item in grupos)
             {
                 // Throws if a group has no "Participantes" key, because the indexer returns null.
-                var usuario = JsonConvert.DeserializeObject<IList<Participante>>(item["Participantes"].ToString());
+                var participantesDoGrupo = JsonConvert.DeserializeObject<IList<Participante>>(item["Participantes"].ToString());
 
-                parts = parts.Concat(usuario).ToList();
+                participantes = participantes.Concat(participantesDoGrupo).ToList();
             }
-            return parts;
+            return participantes;
         }
 
         public async Task<IList<Patrocinador>> GetAllPatrocinador()
         {
             string url = $"{baseUrl}api/patrocinador";
-            var uri = new Uri(url);
             var response = await this.Client.GetAsync(url);
             if (!response.IsSuccessStatusCode)
             {
-                var StatusCode = response.StatusCode.ToString();
-                throw new Exception(StatusCode);
+                throw new Exception(response.StatusCode.ToString());
             }
 
             var responseResult = await response.Content.ReadAsStringAsync();
 
-            var re = JsonConvert.DeserializeObject<IList<Patrocinador>>(responseResult);
-
-            return re;
+            return JsonConvert.DeserializeObject<IList<Patrocinador>>(responseResult);
         }
 
         public async Task<IList<TipoPatrocinador>> GetAllTiposPatrocinadores()
         {
             string url = $"{baseUrl}api/patrocinadores/tipopatrocinador";
-            var uri = new Uri(url);
             var response = await this.Client.GetAsync(url);
             if (!response.IsSuccessStatusCode)
             {
-                var StatusCode = response.StatusCode.ToString();
-                throw new Exception(StatusCode);
+                throw new Exception(response.StatusCode.ToString());
             }
 
             var responseResult = await response.Content.ReadAsStringAsync();
 
-            var re = JsonConvert.DeserializeObject<IList<TipoPatrocinador>>(responseResult);
-
-            return re;
+            return JsonConvert.DeserializeObject<IList<TipoPatrocinador>>(responseResult);
         }
 
         /// <summary>
@@ -181,8 +172,6 @@ namespace EVTANEX.Services
                 var content = new StringContent(result, Encoding.UTF8, "application/json");
 
                 var requestUri = $"{baseUrl}api/Account/registrar";
-
-                var uri = new Uri(requestUri);
 
                 HttpResponseMessage response = await Client.PostAsync(requestUri, content);
 
@@ -221,8 +210,7 @@ namespace EVTANEX.Services
         /// </summary>
         public async Task<string> RecuperarAcesso(User user)
         {
-            string task = await this.SolicitarAcesso(user);
-            return task;
+            return await this.SolicitarAcesso(user);
         }
 
         public async Task UpdateProfile(Participante pProfile)
@@ -263,35 +251,33 @@ namespace EVTANEX.Services
                 var evento = await this.GetEventoByName(pNomeEvento);
 
                 var url = $"{baseUrl}api/palestras/evento/{evento.Id}";
-                var uri = new Uri(url);
 
                 var response = await Client.GetAsync(url);
                 if (!response.IsSuccessStatusCode)
                 {
-                    var StatusCode = response.StatusCode.ToString();
-                    throw new Exception(StatusCode);
+                    throw new Exception(response.StatusCode.ToString());
                 }
 
                 var responseResult = await response.Content.ReadAsStringAsync();
 
                 // The response is grouped by day: each object has a "Data" date and a "Palestras"
                 // list.
-                var re = JsonConvert.DeserializeObject<JObject[]>(responseResult);
+                var grupos = JsonConvert.DeserializeObject<JObject[]>(responseResult);
                 ICollection<Palestra> palestras = new List<Palestra>();
-                foreach(var item in re){
+                foreach(var item in grupos){
                     var data = item.Value<DateTime>("Data");
                     var palestrasDoDia = JsonConvert.DeserializeObject<IList<Palestra>>(item["Palestras"].ToString());
                     // Talks are sorted by Horario within each day only; days keep the order the
                     // server sends.
-                    var palestraMap = palestrasDoDia.OrderBy(x => x.Horario).ToList();
+                    var palestrasOrdenadas = palestrasDoDia.OrderBy(x => x.Horario).ToList();
                     // All is used only to visit every item; the lambda returns true so no item is
                     // skipped, and each talk gets its day's date.
-                    palestraMap.All(x => {
+                    palestrasOrdenadas.All(x => {
                        x.Data = data;
                        return true;
                     });
 
-                    palestras = palestras.Concat(palestraMap).ToList();
+                    palestras = palestras.Concat(palestrasOrdenadas).ToList();
                 }
 
 
@@ -320,13 +306,10 @@ namespace EVTANEX.Services
                 // pNome is put into the URL as given, without escaping.
                 var url = $"{baseUrl}api/Eventos?pNome={pNome}";
 
-                var uri = new Uri(url);
-
                 var response = await Client.PostAsync(url, null);
                 if (!response.IsSuccessStatusCode)
                 {
-                    var StatusCode = response.StatusCode.ToString();
-                    throw new Exception(StatusCode);
+                    throw new Exception(response.StatusCode.ToString());
                 }
 
                 var responseResult = await response.Content.ReadAsStringAsync();
@@ -423,20 +406,18 @@ namespace EVTANEX.Services
             try
             {
                 var url = $"{baseUrl}api/palestras/participante/{userId}";
-                var uri = new Uri(url);
 
                 var response = await Client.GetAsync(url);
                 if (!response.IsSuccessStatusCode)
                 {
-                    var StatusCode = response.StatusCode.ToString();
-                    throw new Exception(StatusCode);
+                    throw new Exception(response.StatusCode.ToString());
                 }
 
                 var responseResult = await response.Content.ReadAsStringAsync();
 
-                var re = JsonConvert.DeserializeObject<JObject[]>(responseResult);
+                var grupos = JsonConvert.DeserializeObject<JObject[]>(responseResult);
                 IList<Palestra> palestras = new List<Palestra>();
-                foreach (var item in re)
+                foreach (var item in grupos)
                 {
                     var data = item.Value<DateTime>("Data");
                     var palestrasDoDia = JsonConvert.DeserializeObject<IList<Palestra>>(item["Palestras"].ToString());
@@ -471,20 +452,18 @@ namespace EVTANEX.Services
 
 
                 var url = $"{baseUrl}api/avaliacoes/palestra/{pPalestra.Id}";
-                var uri = new Uri(url);
 
                 var response = await Client.GetAsync(url);
                 if (!response.IsSuccessStatusCode)
                 {
-                    var StatusCode = response.StatusCode.ToString();
-                    throw new Exception(StatusCode);
+                    throw new Exception(response.StatusCode.ToString());
                 }
 
                 var responseResult = await response.Content.ReadAsStringAsync();
 
-                var re = JsonConvert.DeserializeObject<JObject[]>(responseResult);
+                var itens = JsonConvert.DeserializeObject<JObject[]>(responseResult);
                 ICollection<Avaliacao> avaliacoes = new List<Avaliacao>();
-                foreach (JObject item in re)
+                foreach (JObject item in itens)
                 {
                     var avaliacaoString = item["Avaliacao"].ToString();
 

@@ -7,19 +7,11 @@ namespace EVTANEX.Services
 	{
 		public async Task<string> DisplayActionSheet(string pTitle, string[] pButtons)
 		{
-			var Page = Application.Current.MainPage;
-
-			string result = await Page.DisplayActionSheet(pTitle, "Cancelar", null, pButtons);
-
-			return result;
+			return await Application.Current.MainPage.DisplayActionSheet(pTitle, "Cancelar", null, pButtons);
 		}
 		public async Task<string> DisplayActionSheet(string pTitle, string pDestruction, string[] pButtons)
 		{
-			var Page = Application.Current.MainPage;
-
-			string result = await Page.DisplayActionSheet(pTitle, "Cancelar", pDestruction, pButtons);
-
-			return result;
+			return await Application.Current.MainPage.DisplayActionSheet(pTitle, "Cancelar", pDestruction, pButtons);
 		}
 
 		/// <summary>
@@ -45,11 +37,7 @@ namespace EVTANEX.Services
 
 		public async Task<bool> ShowQuestion(string title, string message, string buttonAccept, string buttonCancel)
 		{
-			var Page = Application.Current.MainPage;
-
-			bool result = await Page.DisplayAlert(title, message, buttonAccept, buttonCancel);
-
-			return result;
+			return await Application.Current.MainPage.DisplayAlert(title, message, buttonAccept, buttonCancel);
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace EVTANEX.ViewModels
             Device.BeginInvokeOnMainThread(() => LoadParticipantes());
         }
 
-        private async System.Threading.Tasks.Task LoadParticipantes()
+        private async Task LoadParticipantes()
         {
             try
             {

@@ -83,7 +83,7 @@ namespace EVTANEX.ViewModels
             Device.BeginInvokeOnMainThread(() => Init());
         }
 
-        private async System.Threading.Tasks.Task Init()
+        private async Task Init()
         {
             try
             {
@@ -220,7 +220,7 @@ namespace EVTANEX.ViewModels
         /// Replaces the whole list with the event's talks, setting IsAgendado for any whose id is
         /// among the user's bookings.
         /// </summary>
-        public async System.Threading.Tasks.Task InitializeGroups(string pGroup)
+        public async Task InitializeGroups(string pGroup)
         {
             try
             {
